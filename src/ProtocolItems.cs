@@ -1,0 +1,6 @@
+using DevExpress.XtraTreeList;
+using DevExpress.Utils;
+
+namespace ZenbeFen.SDKModule.FFBlockModeEditor
+{
+}

@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using DevExpress.XtraTreeList.Nodes;
-using ZenbeFen.SDKModule.FFBlockModeEditor.GUI;
 using SDKTYPELIBLib; 
 using ZenbeFen.SDKModule.Common;
 
@@ -74,6 +73,36 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 		public bool IsWritable { get { return _IsWritable; } }
 
 		public InstanceNrShowMode BlockNumberShowMode { get { return _BlockNumberShowMode; } set { _BlockNumberShowMode = value; } }
+
+		/// <summary>
+		/// Ctor. The row is created hidden, under the type group's node if there is one.
+		/// </summary>
+		public Block(BlockTypeGroup parentGroup, string alias, GUIController controller, InstanceNrShowMode showMode)
+			: base(typeof(Block), controller)
+		{
+			_ParentGroup = parentGroup;
+			_Alias = alias;
+			_DDNames = new DDNames(alias);
+			_IsReverseMode = controller.InitSettings.IsReverseMode;
+			_BlockNumberShowMode = showMode;
+			AliasPrefix = DDNames.ExtractAliasPrefix(alias);
+			InstanceNumberText = _DDNames.InstanceNumber;
+
+			_HandleForIsInstantiate = HandelsFactory.Next();
+			_HandleForTag = HandelsFactory.Next();
+			_HandleForTargetAvailable = HandelsFactory.Next();
+			_HandleForTargetValue = HandelsFactory.Next();
+			_HandleForTargetHandling = HandelsFactory.Next();
+			_HandleForActual = HandelsFactory.Next();
+			_HandleForNormal = HandelsFactory.Next();
+			_HandleForPermitted = HandelsFactory.Next();
+			_HandleForBlockLabel = HandelsFactory.Next();
+
+			_Target = _TargetFromDTMDataset = new RestrictedMode(Mode.Empty, 0, _IsReverseMode);
+			_Actual = _Normal = Mode.Empty;
+
+			_Node = controller.Add(this, parentGroup == null ? null : parentGroup.Node);
+		}
 
 		/// <summary>
 		/// Only the instantiation flag is observed at first; the other attributes are registered

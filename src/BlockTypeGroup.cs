@@ -1,7 +1,6 @@
 using System;
 using System.Windows.Forms;
 using DevExpress.XtraTreeList.Nodes;
-using ZenbeFen.SDKModule.FFBlockModeEditor.GUI;
 using SDKTYPELIBLib; 
 using ZenbeFen.SDKModule.Common;
 

@@ -1,6 +1,5 @@
 using System;
 using DevExpress.XtraTreeList;
-using ZenbeFen.SDKModule.FFBlockModeEditor.GUI;
 using DevExpress.XtraTreeList.Nodes;
 using SDKTYPELIBLib; 
 using ZenbeFen.SDKModule.Common;

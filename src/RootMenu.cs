@@ -2,7 +2,6 @@ using ZenbeFen.SDKModule.Common;
 using System;
 using System.Windows.Forms;
 using DevExpress.XtraTreeList.Nodes;
-using ZenbeFen.SDKModule.FFBlockModeEditor.GUI;
 
 namespace ZenbeFen.SDKModule.FFBlockModeEditor
 {

@@ -76,6 +76,8 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
                     _Settings.Add(itemName, itemValue);                    
                 }
             }
+            if (!this.IsSuccesful)
+                return;
             #endregion
             #region ERROR CHECK -- OBSOLETE ATTRIBUTES
             // Each obsolete key found replaces the earlier message, so only the last of HideState,

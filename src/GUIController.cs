@@ -518,6 +518,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
          NodeAsSingle.SetValue(this._TVColumns[0], "ABC");
 
          NodeAsTree = this._TreeList.AppendNode(group.Content, null);
+         NodeAsTree.Tag = group;
          if (this.InitSettings.IsTypeCollectingStartExpanded)
          {
             NodeAsTree.ExpandAll();

@@ -356,6 +356,8 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 			bool succeed = _GUIController.Container.WriteTarget(_DDNames.Target, _Target.State, _HandleForTargetValue);
 			if (succeed)
 			{
+				// The written value is the device value now, which later edits compare with.
+				_TargetFromDTMDataset = _Target;
 				CheckStateConflictUpdate();
 
 				// Re-registering resumes device updates for the target after a successful write.

@@ -103,6 +103,51 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor.Tests
             onKeyDown.Invoke(control, new object[] { new KeyEventArgs(key) });
         }
 
+        /// <summary>The Target pop-up while it is open, else null.</summary>
+        public PopupCheckEdits Popup
+        {
+            get { return Form.Controls.OfType<PopupCheckEdits>().SingleOrDefault(); }
+        }
+
+        /// <summary>The modes the open pop-up offers, top to bottom.</summary>
+        public string[] Offered()
+        {
+            return Popup.Controls.OfType<CheckEdit>().Where(c => c.Visible).OrderBy(c => c.Top).Select(c => c.Text).ToArray();
+        }
+
+        /// <summary>Clicks the Target cell of the row with tag: once to focus the row, once to open the pop-up.</summary>
+        public void OpenTarget(string tag)
+        {
+            Click(Row(tag), Columns.Target);
+            if (Popup == null)
+            {
+                Click(Row(tag), Columns.Target);
+            }
+        }
+
+        public void Check(string mode, bool isChecked)
+        {
+            Popup.Controls.OfType<CheckEdit>().Single(c => c.Text == mode).Checked = isChecked;
+        }
+
+        /// <summary>Enter or Escape in the pop-up, as a key press reaches it.</summary>
+        public void PopupKey(Keys key)
+        {
+            MethodInfo processDialogKey = typeof(Control).GetMethod("ProcessDialogKey", BindingFlags.Instance | BindingFlags.NonPublic);
+            processDialogKey.Invoke(Popup.Controls[0], new object[] { key });
+        }
+
+        /// <summary>The colour in the middle of a row's State cell, as the tree paints it.</summary>
+        public Color StateColor(string tag)
+        {
+            using (Bitmap bitmap = new Bitmap(Tree.Width, Tree.Height))
+            {
+                Tree.DrawToBitmap(bitmap, new Rectangle(Point.Empty, Tree.Size));
+                Rectangle cell = Tree.CellBounds(Row(tag), Tree.Columns[(int)Columns.State]);
+                return bitmap.GetPixel(cell.Left + cell.Width / 2, cell.Top + cell.Height / 2);
+            }
+        }
+
         public void Dispose()
         {
             Form.Dispose();

@@ -49,6 +49,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
       private bool _IsDirty;
       private bool _IsLocked;
       private RootMenu _RootMenu;
+      private Configurator _Configurator;
 
       public GUIController(IBlockModeEditorContainer container, TreeList treeList, TextBox textBox, DevExpress.XtraEditors.SimpleButton btnCommit, DevExpress.XtraEditors.SimpleButton btnRollback)
       {
@@ -299,10 +300,22 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 
       /// <summary>
       /// Up and Down are handled here so the arrows skip rows that cannot hold focus. Focus also
-      /// goes back to the target column, where editing takes place.
+      /// goes back to the target column, where editing takes place. Ctrl+Shift+C shows the
+      /// Configurator, which restarts the editor with the init string it composes.
       /// </summary>
       public void OnKeyDown(object sender, KeyEventArgs e)
       {
+         if (e.KeyCode == Keys.C && e.Control && e.Shift)
+         {
+            if (this._Configurator == null)
+            {
+               this._Configurator = new Configurator(this.InitSettings);
+               this._Configurator.InitStringChanged += new Configurator.InitStringChangedHandler(this.OnInitStringChanged);
+            }
+            this._Configurator.Show();
+            e.Handled = true;
+            return;
+         }
          if (e.KeyCode == Keys.Up)
          {
             TreeListNode current = this._TreeList.FocusedNode;

@@ -66,6 +66,20 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
         }
         #endregion
 
+        #region COM registration
+        [System.Runtime.InteropServices.ComRegisterFunction]
+        private static void ComRegister(Type type)
+        {
+            ComRegisterHelper.Register(type);
+        }
+
+        [System.Runtime.InteropServices.ComUnregisterFunction]
+        private static void ComUnregister(Type type)
+        {
+            ComRegisterHelper.Unregister(type);
+        }
+        #endregion
+
         #region OnInitialized | OnLock | OnUnlock
         protected override void OnInitialized()
         {

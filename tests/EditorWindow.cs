@@ -148,6 +148,16 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor.Tests
             }
         }
 
+        /// <summary>The Configurator once Ctrl+Shift+C has opened it.</summary>
+        public Configurator Configurator
+        {
+            get
+            {
+                object controller = typeof(GenericFFBlockModeEditor).GetField("_Controller", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Editor);
+                return (Configurator)controller.GetType().GetField("_Configurator", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(controller);
+            }
+        }
+
         public void Dispose()
         {
             Form.Dispose();

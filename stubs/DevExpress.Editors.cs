@@ -11,9 +11,7 @@ namespace DevExpress.Utils
     public enum HorzAlignment
     {
         Default,
-        Near,
-        Center,
-        Far
+        Center
     }
 
     public class AppearanceOptions
@@ -200,7 +198,6 @@ namespace DevExpress.XtraEditors.Controls
 
     public enum TextEditStyles
     {
-        Standard,
         HideTextEditor
     }
 
@@ -234,13 +231,11 @@ namespace DevExpress.XtraEditors.Controls
 
     public class QueryDisplayTextEventArgs : EventArgs
     {
-        public QueryDisplayTextEventArgs(object editValue, string displayText)
+        public QueryDisplayTextEventArgs(string displayText)
         {
-            EditValue = editValue;
             DisplayText = displayText;
         }
 
-        public object EditValue { get; private set; }
         public string DisplayText { get; set; }
     }
 

@@ -18,18 +18,6 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor.Tests
             return (Block)window.Row(tag).Tag;
         }
 
-        /// <summary>Opens the Target pop-up of the row, sets the modes and presses Enter.</summary>
-        private static void Edit(EditorWindow window, string tag, string check, string uncheck = null)
-        {
-            window.OpenTarget(tag);
-            window.Check(check, true);
-            if (uncheck != null)
-            {
-                window.Check(uncheck, false);
-            }
-            window.PopupKey(Keys.Enter);
-        }
-
         [Fact]
         public void TargetPopupOffersThePermittedModesAndEnterAcceptsTheCorrectedChoice()
         {
@@ -85,7 +73,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor.Tests
         {
             using (EditorWindow window = new EditorWindow("Access=Online"))
             {
-                Edit(window, "FT-101", "Man");
+                window.Edit("FT-101", "Man");
                 window.Apply.PerformClick();
 
                 Assert.Equal((byte)0x10, window.Host.Get(Target, EditorWindow.Value));
@@ -105,7 +93,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor.Tests
         {
             using (EditorWindow window = new EditorWindow("Access=Online"))
             {
-                Edit(window, "FT-101", "OOS");
+                window.Edit("FT-101", "OOS");
                 Assert.Equal("Auto | OOS", window.Text(window.Row("FT-101"), Columns.Target));
                 window.Cancel.PerformClick();
 
@@ -121,14 +109,14 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor.Tests
         {
             using (EditorWindow window = new EditorWindow("Access=Online"))
             {
-                Edit(window, "FT-101", "Man");
-                Edit(window, "FT-101", "Auto");
+                window.Edit("FT-101", "Man");
+                window.Edit("FT-101", "Auto");
                 Assert.False(Block(window, "FT-101").IsDirty);
                 Assert.False(window.Apply.Enabled);
 
-                Edit(window, "FT-101", "Man");
+                window.Edit("FT-101", "Man");
                 window.Apply.PerformClick();
-                Edit(window, "FT-101", "Auto");
+                window.Edit("FT-101", "Auto");
                 Assert.True(Block(window, "FT-101").IsDirty);
                 window.Apply.PerformClick();
                 Assert.Equal((byte)8, window.Host.Get(Target, EditorWindow.Value));
@@ -144,7 +132,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor.Tests
                 Assert.Equal(window.Tree.BackColor.ToArgb(), window.StateColor("FT-102").ToArgb());
 
                 // A dirty block shows the dirty icon, even where it is also in conflict.
-                Edit(window, "FT-102", "Man", "OOS");
+                window.Edit("FT-102", "Man", "OOS");
                 window.Click(window.Row("FIC-101"), Columns.Tag);
                 Assert.Equal(Dirty, window.StateColor("FT-102"));
 
@@ -162,7 +150,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor.Tests
                 window.OpenTarget("FV-101");
                 Assert.Null(window.Popup);
 
-                Edit(window, "FT-101", "Man");
+                window.Edit("FT-101", "Man");
                 window.Host.Set(Target, EditorWindow.Handling, (ZenbeFen.SDKModule.Common.Types.eHandling)1);
                 Assert.False(Block(window, "FT-101").IsDirty);
                 Assert.Equal("Auto", window.Text(window.Row("FT-101"), Columns.Target));

@@ -125,6 +125,18 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor.Tests
             }
         }
 
+        /// <summary>Opens the Target pop-up of the row, sets the modes and presses Enter.</summary>
+        public void Edit(string tag, string check, string uncheck = null)
+        {
+            OpenTarget(tag);
+            Check(check, true);
+            if (uncheck != null)
+            {
+                Check(uncheck, false);
+            }
+            PopupKey(Keys.Enter);
+        }
+
         public void Check(string mode, bool isChecked)
         {
             Popup.Controls.OfType<CheckEdit>().Single(c => c.Text == mode).Checked = isChecked;

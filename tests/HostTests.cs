@@ -84,9 +84,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor.Tests
         {
             using (EditorWindow window = new EditorWindow("Access=Online"))
             {
-                window.OpenTarget("FT-101");
-                window.Check("Man", true);
-                window.PopupKey(Keys.Enter);
+                window.Edit("FT-101", "Man");
 
                 window.Editor.Lock();
                 Assert.False(window.Tree.Enabled);

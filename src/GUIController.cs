@@ -454,24 +454,21 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
                this._TVColumns[stateIndex].VisibleIndex = -1;
             }
 
-            // Old nodes are cleared before RootMenu rebuilds them. On a restart the existing
-            // RootMenu is shut down rather than recreated.
+            // Old nodes are cleared before RootMenu rebuilds them. On a restart the old
+            // RootMenu is shut down and a new one observes the EntryPoint of this init string.
             this._TreeList.Nodes.Clear();
             if (this.InitSettings.IsTypeCollectingStartExpanded)
             {
                this._TreeList.ExpandAll();
             }
 
-            if (this._RootMenu == null)
-            {
-               this._RootMenu = new RootMenu(this);
-            }
-            else
+            if (this._RootMenu != null)
             {
                this._TreeList.BeginUpdate();
                this._RootMenu.ShutDown();
                this._TreeList.EndUpdate();
             }
+            this._RootMenu = new RootMenu(this);
             this._RootMenu.BeginObservers();
          }
          else

@@ -96,6 +96,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 							// it simply serves as a parent to forward public methods
 							Group group = new Group(_EntryPoint, _GUIController, true);
 							group.RegisterObservers();
+							_Groups.Add(group);
 						}
 					}
 					break;

@@ -57,6 +57,22 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor.Tests
             }
         }
 
+        [Fact]
+        public void RestartWithAnotherEntryPointShowsOnlyThatMenusBlocks()
+        {
+            using (EditorWindow window = new EditorWindow("Access=Online"))
+            {
+                window.Press(window.Tree, Keys.Control | Keys.Shift | Keys.C);
+                Configurator configurator = window.Configurator;
+                Choose(configurator, "EntryPoint", "[Present]");
+                All(configurator).OfType<GroupBox>().Single(g => g.Text.Trim() == "EntryPoint").Controls.OfType<TextBox>().Single().Text = "MENU_OUTPUTS";
+                Restart(configurator);
+                configurator.Dispose();
+
+                Assert.Equal(new[] { "Analog Output|FV-101|Man|Man|Auto" }, window.Rows());
+            }
+        }
+
         [Theory]
         [InlineData("Access", "[Missing]", "BlockTypeGroup=Disabled;ReverseMode=False", "Mandatory attribute \"Access\" is missing")]
         [InlineData("Access", "? WrongValue ?", "Access=? WrongValue ?;BlockTypeGroup=Disabled;ReverseMode=False", "contains not allowed value \"? WrongValue ?\"")]

@@ -281,8 +281,6 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
             bool state = edit.Checked;
             var position = (BitPositions)(byte)edit.Tag;
 
-            // In single-select mode the change is not applied, because a double click can flip a
-            // box even there. Only multi-select edits _Target.
             if (_IsMultiSelect)
             {
                 // The auto-correction may change other bits besides the one clicked. Re-syncing
@@ -291,8 +289,21 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
                 OwnerEdit.Text = Target.ToString();
                 ModifyAllCheckBoxes(_Target);
             }
-            // 単一選択の場合ここで抜ける。
-            // ポインタのダブルクリック等でSingleCheckEditでもチェック状態が変化していまうため。
+            else
+            {
+                // In single-select mode a check makes that one mode the whole target. An
+                // unchecking, as a double click can give, changes nothing: the re-sync shows the
+                // box checked again.
+                // 単一選択では、チェックしたモードだけがターゲットになる。
+                // ダブルクリック等によるチェック解除は無視し、チェック状態を元に戻す。
+                Modes single = Action.PerformAction(0, Action.ToAction(position, state));
+                if (state && single != 0)
+                {
+                    _Target = new RestrictedMode(new Mode((byte)single, _Target.IsReverseMode), _Target.Restrictions, _Target.IsReverseMode);
+                    OwnerEdit.Text = Target.ToString();
+                }
+                ModifyAllCheckBoxes(_Target);
+            }
         }
 
         /// <summary>

@@ -39,8 +39,8 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
             this.PopupBorderStyle = DevExpress.XtraEditors.Controls.PopupBorderStyles.Default; // Defaultで良い
             this.HideSelection = false; // Defaultで良い
             // QueryResultValue hands the popup's working RestrictedMode back to the grid as the
-            // cell's edit value, so the committed value is whatever ModifyWithAutoCorrection last
-            // produced.
+            // cell's edit value, so the committed value is whatever ModifyWithAutoCorrection (or,
+            // in single-select mode, the one checked mode) last produced.
             this.QueryResultValue += RepositoryItemTargetEditor_QueryResultValue;
             this.QueryDisplayText += RepositoryItemTargetEditor_QueryDisplayText;
             this.QueryPopUp += TargetPopupEdit_QueryPopUp;

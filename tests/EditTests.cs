@@ -1,5 +1,7 @@
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
+using DevExpress.XtraEditors;
 using Xunit;
 
 namespace ZenbeFen.SDKModule.FFBlockModeEditor.Tests
@@ -52,6 +54,25 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor.Tests
                 Assert.Null(window.Popup);
                 Assert.Equal("Auto | Cas", window.Text(window.Row("FIC-101"), Columns.Target));
                 Assert.False(Block(window, "FIC-101").IsDirty);
+            }
+        }
+
+        [Fact]
+        public void SingleSelectMakesTheCheckedModeTheWholeTargetAndIgnoresAnUnchecking()
+        {
+            using (EditorWindow window = new EditorWindow("Access=Online;TargetMultiSelect=False"))
+            {
+                window.OpenTarget("FIC-101");
+                window.Check("Auto", false);
+                Assert.Equal("Cas | Auto", window.Popup.OwnerEdit.Text.Trim());
+                Assert.Equal(new[] { "Cas", "Auto" }, window.Popup.Controls.OfType<CheckEdit>().Where(c => c.Checked).OrderBy(c => c.Top).Select(c => c.Text));
+
+                window.Check("Man", true);
+                Assert.Equal(new[] { "Man" }, window.Popup.Controls.OfType<CheckEdit>().Where(c => c.Checked).Select(c => c.Text));
+                window.PopupKey(Keys.Enter);
+
+                Assert.Equal("Man", window.Text(window.Row("FIC-101"), Columns.Target));
+                Assert.True(Block(window, "FIC-101").IsDirty);
             }
         }
 

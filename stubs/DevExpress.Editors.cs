@@ -135,13 +135,17 @@ namespace DevExpress.XtraEditors
 
         public RepositoryItemPopupContainerEdit Properties { get { return _Properties; } }
 
-        /// <summary>Shows the pop-up control below the given bounds, inside host.</summary>
+        /// <summary>
+        /// Shows the pop-up control below the given bounds, inside host; above them when it does
+        /// not fit below, as a drop-down does.
+        /// </summary>
         internal void ShowPopup(Control host, Rectangle bounds)
         {
             PopupContainerControl popup = _Properties.PopupControl;
             popup.OwnerEdit = this;
             popup.Parent = host;
-            popup.Location = new Point(bounds.Left, bounds.Bottom);
+            bool fitsBelow = bounds.Bottom + popup.Height <= host.ClientSize.Height;
+            popup.Location = new Point(bounds.Left, fitsBelow ? bounds.Bottom : bounds.Top - popup.Height);
             if (_Properties.PopupFormWidth > 0)
             {
                 popup.Width = _Properties.PopupFormWidth;

@@ -1,7 +1,5 @@
 using System.Drawing;
-using System.Linq;
 using System.Windows.Forms;
-using DevExpress.XtraEditors;
 using Xunit;
 
 namespace ZenbeFen.SDKModule.FFBlockModeEditor.Tests
@@ -65,10 +63,10 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor.Tests
                 window.OpenTarget("FIC-101");
                 window.Check("Auto", false);
                 Assert.Equal("Cas | Auto", window.Popup.OwnerEdit.Text.Trim());
-                Assert.Equal(new[] { "Cas", "Auto" }, window.Popup.Controls.OfType<CheckEdit>().Where(c => c.Checked).OrderBy(c => c.Top).Select(c => c.Text));
+                Assert.Equal(new[] { "Cas", "Auto" }, window.Checked());
 
                 window.Check("Man", true);
-                Assert.Equal(new[] { "Man" }, window.Popup.Controls.OfType<CheckEdit>().Where(c => c.Checked).Select(c => c.Text));
+                Assert.Equal(new[] { "Man" }, window.Checked());
                 window.PopupKey(Keys.Enter);
 
                 Assert.Equal("Man", window.Text(window.Row("FIC-101"), Columns.Target));

@@ -115,6 +115,12 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor.Tests
             return Popup.Controls.OfType<CheckEdit>().Where(c => c.Visible).OrderBy(c => c.Top).Select(c => c.Text).ToArray();
         }
 
+        /// <summary>The modes the open pop-up shows checked, top to bottom.</summary>
+        public string[] Checked()
+        {
+            return Popup.Controls.OfType<CheckEdit>().Where(c => c.Checked).OrderBy(c => c.Top).Select(c => c.Text).ToArray();
+        }
+
         /// <summary>Clicks the Target cell of the row with tag: once to focus the row, once to open the pop-up.</summary>
         public void OpenTarget(string tag)
         {

@@ -228,8 +228,12 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 			}
 			_NestedItems.Clear();
 
-			_Node.Visible = false;
-			_GUIController.Remove(_Node);
+			// The node exists only once the menu's items have been reported.
+			if (_Node != null)
+			{
+				_Node.Visible = false;
+				_GUIController.Remove(_Node);
+			}
 		}
 
 		//OnBlockVisible is called when a visible state of one of the blocks is changed

@@ -73,6 +73,22 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor.Tests
             }
         }
 
+        [Fact]
+        public void RestartShutsDownAGroupWhoseMenuNeverReportedItsItems()
+        {
+            object[,] menus = { { "MENU_INPUTS", null, (short)2 }, { "MENU_OUTPUTS", null, (short)2 }, { "MENU_SPARE", null, (short)2 } };
+            using (EditorWindow window = new EditorWindow("Access=Online", host => host.Set("DTMOBJECTS.0.__SDK__BLOCKMODEMENU", EditorWindow.Menu, menus)))
+            {
+                window.Press(window.Tree, Keys.Control | Keys.Shift | Keys.C);
+                Configurator configurator = window.Configurator;
+                Restart(configurator);
+                configurator.Dispose();
+
+                Assert.Equal(new[] { "Inputs", "Analog Input 1", "Analog Input 2", "PID Control", "", "Outputs", "Analog Output" },
+                    window.Rows().Select(r => r.Split('|')[0]));
+            }
+        }
+
         [Theory]
         [InlineData("Access", "[Missing]", "BlockTypeGroup=Disabled;ReverseMode=False", "Mandatory attribute \"Access\" is missing")]
         [InlineData("Access", "? WrongValue ?", "Access=? WrongValue ?;BlockTypeGroup=Disabled;ReverseMode=False", "contains not allowed value \"? WrongValue ?\"")]

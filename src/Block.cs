@@ -131,8 +131,6 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 				RegisterObserver(this, _DDNames.Actual, _HandleForActual);
 				RegisterObserver(this, _DDNames.Normal, _HandleForNormal);
 				RegisterObserver(this, _DDNames.Permited, _HandleForPermitted);
-				
-				_IsFullObservationEnabled = false;
 			}
 		}
 

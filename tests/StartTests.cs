@@ -1,5 +1,6 @@
 using System.Linq;
 using DevExpress.LookAndFeel;
+using DevExpress.XtraTreeList.Nodes;
 using ZenbeFen.SDKModule.Common;
 using Xunit;
 
@@ -88,6 +89,14 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor.Tests
                 window.Host.Set("AI.0.TAG_DESC", EditorWindow.Value, "FT-101A");
                 window.Host.Set("AI.0.", EditorWindow.Label, "AI");
                 Assert.Equal("AI 1|FT-101A|OOS | Man | Auto|Man|Auto", window.RowText(window.Row("FT-101A")));
+
+                // While not instantiated the block is not observed; instantiated again, it shows the device's values.
+                TreeListNode row = window.Row("FT-101A");
+                window.Host.Set("AI.0._DDC_ISINSTANTIATE", EditorWindow.Value, (byte)0);
+                window.Host.Set("AI.0.MODE_BLK.ACTUAL", EditorWindow.Value, (byte)0x08);
+                Assert.Equal("Man", window.Text(row, Columns.Actual));
+                window.Host.Set("AI.0._DDC_ISINSTANTIATE", EditorWindow.Value, (byte)1);
+                Assert.Equal("Auto", window.Text(window.Row("FT-101A"), Columns.Actual));
             }
         }
 

@@ -1137,6 +1137,8 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 					v = this.rbStyleOffice2003.Text;
 				if(rbStyleSkin.Checked)
 					v = this.rbStyleSkin.Text;
+				if(rbStyleUnknown.Checked)
+					v = this.rbStyleUnknown.Text;
 				builder.AppendFormat("{0}={1};",InitSettings.Attributes.Style, v);
 				// The Skin pair is written whenever Style is, whichever style is picked.
 				builder.AppendFormat("{0}={1};",InitSettings.Attributes.Skin, this.lbSkins.Text);

@@ -93,7 +93,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor.Tests
         [InlineData("Access", "[Missing]", "BlockTypeGroup=Disabled;ReverseMode=False", "Mandatory attribute \"Access\" is missing")]
         [InlineData("Access", "? WrongValue ?", "Access=? WrongValue ?;BlockTypeGroup=Disabled;ReverseMode=False", "contains not allowed value \"? WrongValue ?\"")]
         [InlineData("ShowState", "? SemiHide ?", "Access=Online;BlockTypeGroup=Disabled;ReverseMode=False;ShowState=? SemiHide ?", "Optional attribute \"ShowState\"")]
-        [InlineData("Style", "Unknown", "Access=Online;BlockTypeGroup=Disabled;ReverseMode=False;Style=;Skin=Caramel", "Not know value '' for attribute Style")]
+        [InlineData("Style", "Unknown", "Access=Online;BlockTypeGroup=Disabled;ReverseMode=False;Style=Unknown;Skin=Caramel", "Not know value 'Unknown' for attribute Style")]
         public void ConfiguratorsMissingAndInvalidChoicesShowTheError(string option, string choice, string initString, string error)
         {
             using (EditorWindow window = new EditorWindow("Access=Online"))

@@ -55,6 +55,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 				{
 					Icon icon = new Icon(resstream);
 					_Images.Add(i, icon);
+					resstream.Dispose();
 				}
 			}
 

@@ -1,6 +1,0 @@
-using DevExpress.XtraTreeList;
-using DevExpress.Utils;
-
-namespace ZenbeFen.SDKModule.FFBlockModeEditor
-{
-}

@@ -88,15 +88,15 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 			AliasPrefix = DDNames.ExtractAliasPrefix(alias);
 			InstanceNumberText = _DDNames.InstanceNumber;
 
-			_HandleForIsInstantiate = HandelsFactory.Next();
-			_HandleForTag = HandelsFactory.Next();
-			_HandleForTargetAvailable = HandelsFactory.Next();
-			_HandleForTargetValue = HandelsFactory.Next();
-			_HandleForTargetHandling = HandelsFactory.Next();
-			_HandleForActual = HandelsFactory.Next();
-			_HandleForNormal = HandelsFactory.Next();
-			_HandleForPermitted = HandelsFactory.Next();
-			_HandleForBlockLabel = HandelsFactory.Next();
+			_HandleForIsInstantiate = HandlesFactory.Next();
+			_HandleForTag = HandlesFactory.Next();
+			_HandleForTargetAvailable = HandlesFactory.Next();
+			_HandleForTargetValue = HandlesFactory.Next();
+			_HandleForTargetHandling = HandlesFactory.Next();
+			_HandleForActual = HandlesFactory.Next();
+			_HandleForNormal = HandlesFactory.Next();
+			_HandleForPermitted = HandlesFactory.Next();
+			_HandleForBlockLabel = HandlesFactory.Next();
 
 			_Target = _TargetFromDTMDataset = new RestrictedMode(Mode.Empty, 0, _IsReverseMode);
 			_Actual = _Normal = Mode.Empty;
@@ -130,7 +130,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 				RegisterObserver(this, _DDNames.Tag, _HandleForTag);
 				RegisterObserver(this, _DDNames.Actual, _HandleForActual);
 				RegisterObserver(this, _DDNames.Normal, _HandleForNormal);
-				RegisterObserver(this, _DDNames.Permited, _HandleForPermitted);
+				RegisterObserver(this, _DDNames.Permitted, _HandleForPermitted);
 			}
 		}
 

@@ -32,7 +32,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
         /// <summary>
         /// Alias of "Permitted" parameter of this block
         /// </summary>
-        public readonly string Permited;
+        public readonly string Permitted;
         /// <summary>
         /// Alias of variable which says if whether current instance of block is
         /// instantiated or not.
@@ -83,7 +83,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
             // The suffixes are appended straight to the prefix with its trailing dot, so Target
             // here becomes "DTMOBJECTS.0.MODE_BLK.TARGET" whatever followed the second dot.
             Target = block + _SuffixTarget;
-            Permited = block + _SuffixPermitted;
+            Permitted = block + _SuffixPermitted;
             Actual = block + _SuffixActual;
             Normal = block + _SuffixNormal;
             IsInstantiable = block + _SuffixIsInstantiate;

@@ -16,14 +16,14 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
       public delegate void OnRestartHandler(string initString);
       public event OnRestartHandler Restart;
 
-      private static StringFormat s_HedlineStrFormat;
+      private static StringFormat s_HeadlineStrFormat;
       private static StringFormat s_InstanceNumberStrFormat;
       
       static GUIController()
       {
-         GUIController.s_HedlineStrFormat = new StringFormat(StringFormatFlags.NoWrap);
-         GUIController.s_HedlineStrFormat.Trimming = StringTrimming.EllipsisCharacter;
-         GUIController.s_HedlineStrFormat.LineAlignment = StringAlignment.Center;
+         GUIController.s_HeadlineStrFormat = new StringFormat(StringFormatFlags.NoWrap);
+         GUIController.s_HeadlineStrFormat.Trimming = StringTrimming.EllipsisCharacter;
+         GUIController.s_HeadlineStrFormat.LineAlignment = StringAlignment.Center;
 
          GUIController.s_InstanceNumberStrFormat = new StringFormat(StringFormatFlags.NoWrap);
          GUIController.s_InstanceNumberStrFormat.Trimming = StringTrimming.EllipsisCharacter;
@@ -108,9 +108,9 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
          this._TreeList.GotFocus += safetyRefresh;
          this._TreeList.Click += safetyRefresh;
 
-         EventHandler botton = new EventHandler(this.OnButtonClick);
-         this._BtnCommit.Click += botton;
-         this._BtnRollback.Click += botton;
+         EventHandler buttonClick = new EventHandler(this.OnButtonClick);
+         this._BtnCommit.Click += buttonClick;
+         this._BtnRollback.Click += buttonClick;
 
          DevExpress.Utils.AppearanceObject cell = this._TreeList.Appearance.FocusedCell;
          DevExpress.Utils.AppearanceOptions cellOptions = cell.Options;
@@ -589,14 +589,14 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
       public void Lock(bool isLock)
       {
          this._IsLocked = isLock;
-         this.ConditonallyEnableControls();
+         this.ConditionallyEnableControls();
       }
 
       /// <summary>
       /// Both buttons are enabled only when there are pending changes and the view is not locked. A
       /// lock also disables the tree.
       /// </summary>
-      private void ConditonallyEnableControls()
+      private void ConditionallyEnableControls()
       {
          this._BtnCommit.Enabled = 
          this._BtnRollback.Enabled = this._IsDirty && !this._IsLocked;
@@ -691,13 +691,13 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
                      break;
                   }
 
-                  Rectangle are = e.Bounds;
-                  are.Inflate(0, -2);
-                  are.Width -= 2;
+                  Rectangle area = e.Bounds;
+                  area.Inflate(0, -2);
+                  area.Width -= 2;
 
                   using (Pen pen = new Pen(System.Drawing.Color.SkyBlue))
                   {
-                     e.Graphics.DrawRectangle(pen, are);
+                     e.Graphics.DrawRectangle(pen, area);
                   }
 
                   e.Handled = false;
@@ -723,7 +723,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
             // The headline is drawn across both the type column and the tag column, so longer
             // group names fit.
             rect.Width += this._TVColumns[1].Width;
-            graphics.DrawString(text, this._FontBold, br, rect, GUIController.s_HedlineStrFormat);
+            graphics.DrawString(text, this._FontBold, br, rect, GUIController.s_HeadlineStrFormat);
          }
 
          if (!isFocused)
@@ -878,7 +878,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
          if (!stillDirty)
          {
             this._IsDirty = false;
-            this.ConditonallyEnableControls();
+            this.ConditionallyEnableControls();
          }
 
          this._TreeList.Refresh();
@@ -968,7 +968,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
                {
                   this._IsDirty = this.ContainsDirtyBlocks();
                }
-               this.ConditonallyEnableControls();
+               this.ConditionallyEnableControls();
             }
          }
 
@@ -985,7 +985,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
       {
          this.PropagateToChildNodes(this._TreeList.Nodes, sender == this._BtnCommit);
          this._IsDirty = false;
-         this.ConditonallyEnableControls();
+         this.ConditionallyEnableControls();
       }
 
       /// <summary>

@@ -38,8 +38,8 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 			_MenuName = name;
 			_UpdateReceivedForLabel = false;
 			_UpdateReceivedForItems = false;
-			_HandleForLabel = HandelsFactory.Next();
-			_HandleForItems = HandelsFactory.Next();
+			_HandleForLabel = HandlesFactory.Next();
+			_HandleForItems = HandlesFactory.Next();
 			_NestedItems = new System.Collections.ArrayList();
 			_VisibilityChanged = new VisibilityChangedHandler(OnChildVisibleChanged);
 		}
@@ -51,8 +51,8 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 			_IsHidden = hidden;
 			_UpdateReceivedForLabel = false;
 			_UpdateReceivedForItems = false;
-			_HandleForLabel = HandelsFactory.Next();
-			_HandleForItems = HandelsFactory.Next();
+			_HandleForLabel = HandlesFactory.Next();
+			_HandleForItems = HandlesFactory.Next();
 			_NestedItems = new System.Collections.ArrayList();
 		}
 

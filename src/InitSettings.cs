@@ -135,7 +135,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
             // The parser has already filled defaults and checked Access, BlockTypeGroup,
             // EnableSummaryTarget, ShowState and ReverseMode, so every key read below has a value.
             Parser p = new Parser(initString);
-            if(p.IsSuccesful)
+            if(p.IsSuccessful)
             {
                 // Is access online or offline?
                 string temp = p[Attributes.Access];

@@ -16,7 +16,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
         #endregion ------------------------------------------------------------
 
         #region Private Initialization Fields ---------------------------------
-        private static readonly string _Delimeter;
+        private static readonly string _Delimiter;
 
         private static int s_Counter;
         #endregion ------------------------------------------------------------
@@ -32,7 +32,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
         static Mode()
         {
             s_Counter = 0;
-            _Delimeter = " | ";
+            _Delimiter = " | ";
 
             Empty = new Mode(0, false);
         }
@@ -128,25 +128,25 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 
             if (isReverseMode)
             {
-                if (b_array[7]) textBuffer.Append(ModeTexts.OOS  + _Delimeter);
-                if (b_array[6]) textBuffer.Append(ModeTexts.Init + _Delimeter);
-                if (b_array[5]) textBuffer.Append(ModeTexts.LO   + _Delimeter);
-                if (b_array[4]) textBuffer.Append(ModeTexts.Man  + _Delimeter);
-                if (b_array[3]) textBuffer.Append(ModeTexts.Auto + _Delimeter);
-                if (b_array[2]) textBuffer.Append(ModeTexts.Cas  + _Delimeter);
-                if (b_array[1]) textBuffer.Append(ModeTexts.RCas + _Delimeter);
-                if (b_array[0]) textBuffer.Append(ModeTexts.ROut + _Delimeter);
+                if (b_array[7]) textBuffer.Append(ModeTexts.OOS  + _Delimiter);
+                if (b_array[6]) textBuffer.Append(ModeTexts.Init + _Delimiter);
+                if (b_array[5]) textBuffer.Append(ModeTexts.LO   + _Delimiter);
+                if (b_array[4]) textBuffer.Append(ModeTexts.Man  + _Delimiter);
+                if (b_array[3]) textBuffer.Append(ModeTexts.Auto + _Delimiter);
+                if (b_array[2]) textBuffer.Append(ModeTexts.Cas  + _Delimiter);
+                if (b_array[1]) textBuffer.Append(ModeTexts.RCas + _Delimiter);
+                if (b_array[0]) textBuffer.Append(ModeTexts.ROut + _Delimiter);
             }
             else
             {
-                if (b_array[0]) textBuffer.Append(ModeTexts.ROut + _Delimeter);
-                if (b_array[1]) textBuffer.Append(ModeTexts.RCas + _Delimeter);
-                if (b_array[2]) textBuffer.Append(ModeTexts.Cas  + _Delimeter);
-                if (b_array[3]) textBuffer.Append(ModeTexts.Auto + _Delimeter);
-                if (b_array[4]) textBuffer.Append(ModeTexts.Man  + _Delimeter);
-                if (b_array[5]) textBuffer.Append(ModeTexts.LO   + _Delimeter);
-                if (b_array[6]) textBuffer.Append(ModeTexts.Init + _Delimeter);
-                if (b_array[7]) textBuffer.Append(ModeTexts.OOS  + _Delimeter);
+                if (b_array[0]) textBuffer.Append(ModeTexts.ROut + _Delimiter);
+                if (b_array[1]) textBuffer.Append(ModeTexts.RCas + _Delimiter);
+                if (b_array[2]) textBuffer.Append(ModeTexts.Cas  + _Delimiter);
+                if (b_array[3]) textBuffer.Append(ModeTexts.Auto + _Delimiter);
+                if (b_array[4]) textBuffer.Append(ModeTexts.Man  + _Delimiter);
+                if (b_array[5]) textBuffer.Append(ModeTexts.LO   + _Delimiter);
+                if (b_array[6]) textBuffer.Append(ModeTexts.Init + _Delimiter);
+                if (b_array[7]) textBuffer.Append(ModeTexts.OOS  + _Delimiter);
             }
 
             // Delete the trailing delimiter from textBuffer
@@ -154,9 +154,9 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 
             // The buffer holds only the two padding spaces when no flag is set, so state 0 yields
             // an empty string rather than padding.
-            if (textBuffer.Length > _Delimeter.Length)
+            if (textBuffer.Length > _Delimiter.Length)
             {
-                textBuffer.Remove(textBuffer.Length - _Delimeter.Length, _Delimeter.Length);
+                textBuffer.Remove(textBuffer.Length - _Delimiter.Length, _Delimiter.Length);
                 text = textBuffer.ToString();
             }
 

@@ -10,14 +10,14 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
     internal sealed class Parser
     {
         public readonly string  ParsingError;
-        public readonly bool    IsSuccesful;
+        public readonly bool    IsSuccessful;
         /// <summary>
         /// StringDictionary keys are case-insensitive, so "access" and "Access" name the same
         /// attribute and count as a duplicate. Values keep their case.
         /// </summary>
         private readonly StringDictionary _Settings;
-        static readonly char[] _DelimeterItems=new char[] { ';' };
-        static readonly char[] _DelimeterNameValue = new char[] { '=' };
+        static readonly char[] _DelimiterItems=new char[] { ';' };
+        static readonly char[] _DelimiterNameValue = new char[] { '=' };
         /// <summary>
         /// A missing key gives null rather than an exception.
         /// </summary>
@@ -41,7 +41,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
         public Parser(string initString)
         {            
             _Settings = new StringDictionary();
-            this.IsSuccesful = true;
+            this.IsSuccessful = true;
 
             #region PARSE DATA FROM STRING
             // parse data from string
@@ -52,16 +52,16 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
             {
                 // An empty string or a trailing ';' gives an empty fragment, which has no '=' and
                 // so fails the pair check.
-                string[] itemPairs = initString.Split(_DelimeterItems);                
+                string[] itemPairs = initString.Split(_DelimiterItems);                
                 for (int i = 0; i < itemPairs.Length; i++)
                 {
-                    string[] itemPair = itemPairs[i].Split(_DelimeterNameValue);
+                    string[] itemPair = itemPairs[i].Split(_DelimiterNameValue);
                     // A value that itself contains '=' splits into more than two parts and is
                     // rejected.
                     if (itemPair.Length != 2)
                     {
                         this.ParsingError = string.Format("Cannot find name/value pair in fragment \"{0}\"", itemPairs[i]);
-                        this.IsSuccesful = false;
+                        this.IsSuccessful = false;
                         break;
                     }
                     string itemName = itemPair[0];
@@ -70,21 +70,21 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
                     if (_Settings.ContainsKey(itemName))
                     {
                         this.ParsingError = string.Format("Multiple declaration of attribute \"{0}\"", itemName);
-                        this.IsSuccesful = false;
+                        this.IsSuccessful = false;
                         break;
                     }
                     _Settings.Add(itemName, itemValue);                    
                 }
             }
-            if (!this.IsSuccesful)
+            if (!this.IsSuccessful)
                 return;
             #endregion
             #region ERROR CHECK -- OBSOLETE ATTRIBUTES
             // Each obsolete key found replaces the earlier message, so only the last of HideState,
             // TypeCollecting and TypeCollectingStart is reported.
             this.ParsingError = EnsureAbsenceOfObsoleteAttributes();
-            this.IsSuccesful = (this.ParsingError == null);
-            if (!this.IsSuccesful)
+            this.IsSuccessful = (this.ParsingError == null);
+            if (!this.IsSuccessful)
                 return;
             #endregion
 
@@ -98,8 +98,8 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
             string accessName = InitSettings.Attributes.Access;
             // Access has no default, so it is the only attribute that must be written in the
             // string.
-            this.IsSuccesful = _Settings.ContainsKey(accessName);
-            if (!this.IsSuccesful)
+            this.IsSuccessful = _Settings.ContainsKey(accessName);
+            if (!this.IsSuccessful)
             {
                 this.ParsingError = string.Format("Mandatory attribute \"{0}\" is missing", accessName);
                 return;
@@ -107,9 +107,9 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
             // "Access" attribute - has value from allowed range ?
             string accessValue = _Settings[accessName];
             // Only the exact texts "Online" and "Offline" are accepted.
-            this.IsSuccesful = accessValue == InitSettings.PredefinedValues.Access.Online ||
+            this.IsSuccessful = accessValue == InitSettings.PredefinedValues.Access.Online ||
                                accessValue == InitSettings.PredefinedValues.Access.Offline;
-            if (!this.IsSuccesful)
+            if (!this.IsSuccessful)
             {
                 this.ParsingError = string.Format("Mandatory attribute \"{0}\" contains not allowed value \"{1}\"! Allowed only one of following: \"{2}\" or \"{3}\".",
                     accessName,
@@ -124,10 +124,10 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
             string typeCollectingName = InitSettings.Attributes.BlockTypeGroup;
             // The value is never null here because a default was filled in above.
             string typeCollectingValue = _Settings[typeCollectingName];
-            this.IsSuccesful = typeCollectingValue == InitSettings.PredefinedValues.BlockTypeGroup.Expanded ||
+            this.IsSuccessful = typeCollectingValue == InitSettings.PredefinedValues.BlockTypeGroup.Expanded ||
                                typeCollectingValue == InitSettings.PredefinedValues.BlockTypeGroup.Collapsed ||
                                typeCollectingValue == InitSettings.PredefinedValues.BlockTypeGroup.Disabled;
-            if (!this.IsSuccesful)
+            if (!this.IsSuccessful)
             {
                 this.ParsingError = string.Format("Optional attribute \"{0}\" contains not allowed value \"{1}\"! Allowed only one of following: \"{2}\", \"{3}\"  or \"{4}\".",
                     typeCollectingName,
@@ -143,11 +143,11 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
             string summaryTargetName = InitSettings.Attributes.EnableSummaryTarget;
             string summaryTargetValue = _Settings[summaryTargetName];
             // The accepted values are the SummaryTargetShowMode names, as ToString spells them.
-            this.IsSuccesful = summaryTargetValue == InitSettings.SummaryTargetShowMode.None.ToString() ||
+            this.IsSuccessful = summaryTargetValue == InitSettings.SummaryTargetShowMode.None.ToString() ||
                                summaryTargetValue == InitSettings.SummaryTargetShowMode.Group.ToString() ||
                                summaryTargetValue == InitSettings.SummaryTargetShowMode.Type.ToString() ||
                                summaryTargetValue == InitSettings.SummaryTargetShowMode.All.ToString();
-            if (!this.IsSuccesful)
+            if (!this.IsSuccessful)
             {
                 this.ParsingError = string.Format("Optional attribute \"{0}\" contains not allowed value \"{1}\"! Allowed only one of following: \"{2}\", \"{3}\", \"{4}\" or \"{5}\".",
                     summaryTargetName,
@@ -162,9 +162,9 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
             // "ShowState" attribute - has value from allowed range ?
             string showStateName = InitSettings.Attributes.ShowState;
             string showStateValue = _Settings[showStateName];
-            this.IsSuccesful = showStateValue == InitSettings.PredefinedValues.ShowState.True ||
+            this.IsSuccessful = showStateValue == InitSettings.PredefinedValues.ShowState.True ||
                                showStateValue == InitSettings.PredefinedValues.ShowState.False;
-            if (!this.IsSuccesful)
+            if (!this.IsSuccessful)
             {
                 this.ParsingError = string.Format("Optional attribute \"{0}\" contains not allowed value \"{1}\"! Allowed only one of following: \"{2}\" or \"{3}\".",
                     showStateName,
@@ -178,9 +178,9 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
             string reversedName = InitSettings.Attributes.ReverseMode;
             // This is the last check, so a failure here needs no return.
             string reversedValue = _Settings[reversedName];
-            this.IsSuccesful = reversedValue == InitSettings.PredefinedValues.ReverseMode.True ||
+            this.IsSuccessful = reversedValue == InitSettings.PredefinedValues.ReverseMode.True ||
                                reversedValue == InitSettings.PredefinedValues.ReverseMode.False;
-            if (!this.IsSuccesful)
+            if (!this.IsSuccessful)
             {
                 this.ParsingError = string.Format("Optional attribute \"{0}\" contains not allowed value \"{1}\"! Allowed only one of following: \"{2}\" or \"{3}\".",
                     reversedName,

@@ -30,7 +30,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 			_EntryPoint = _GUIController.InitSettings.EntryPoint;
 
 			// SDK-related variables
-			_Handle = HandelsFactory.Next();
+			_Handle = HandlesFactory.Next();
 
 			// variables used in beginobservers
 			_Groups = new System.Collections.ArrayList();

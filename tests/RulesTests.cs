@@ -76,7 +76,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor.Tests
             Assert.Equal("AI.1.MODE_BLK.TARGET", names.Target);
             Assert.Equal("AI.1.MODE_BLK.ACTUAL", names.Actual);
             Assert.Equal("AI.1.MODE_BLK.NORMAL", names.Normal);
-            Assert.Equal("AI.1.MODE_BLK.PERMITTED", names.Permited);
+            Assert.Equal("AI.1.MODE_BLK.PERMITTED", names.Permitted);
             Assert.Equal("AI.1._DDC_ISINSTANTIATE", names.IsInstantiable);
             Assert.Equal("2", names.InstanceNumber);
             Assert.Equal("AI", DDNames.ExtractAliasPrefix("AI.1.TAG_DESC"));
@@ -86,10 +86,10 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor.Tests
         [Fact]
         public void HandlesAreHandedOutOnceEach()
         {
-            int first = HandelsFactory.Next(3);
-            Assert.Equal(first + 3, HandelsFactory.Next());
-            Assert.Equal(first + 4, HandelsFactory.Next());
-            Assert.Throws<ArgumentOutOfRangeException>(() => HandelsFactory.Next(0));
+            int first = HandlesFactory.Next(3);
+            Assert.Equal(first + 3, HandlesFactory.Next());
+            Assert.Equal(first + 4, HandlesFactory.Next());
+            Assert.Throws<ArgumentOutOfRangeException>(() => HandlesFactory.Next(0));
         }
     }
 }

@@ -9,14 +9,14 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
     /// などのHandle系の値をEnum以外から作成する時に渡して使用する。
     /// Next()は別パッケージから呼出すために公開している。
     /// </summary>
-    sealed internal class HandelsFactory
+    sealed internal class HandlesFactory
     {
         /// <summary>
         /// This counter is shared process-wide and is not synchronised.
         /// </summary>
         static int _NextHandle = 0;
 
-        HandelsFactory()
+        HandlesFactory()
         { }
 
         /// <summary>

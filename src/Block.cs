@@ -19,7 +19,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 		private const byte c_Instantiated = 1;
 
 		// Declare Delegate and Event as terms to raise a event while changing the handling of the block
-		public delegate void HandlingChangedHandler(TreeListNode node, bool isReadOnly);
+		public delegate void HandlingChangedHandler(TreeListNode node, bool isWritable);
 		public event HandlingChangedHandler HandlingChanged;
 		public event VisibilityChangedHandler VisibilityChanged;
 
@@ -319,10 +319,10 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 		{
 			// Only the mode is compared, so a change of restrictions alone does not make the block
 			// dirty.
-			bool wasNotDirty = ((Mode)_TargetFromDTMDataset) != ((Mode)newValue);
+			bool differsFromDevice = ((Mode)_TargetFromDTMDataset) != ((Mode)newValue);
 			_Target = newValue;
 
-			if (wasNotDirty)
+			if (differsFromDevice)
 			{
 				// The device target observer is dropped on the first edit so incoming device
 				// updates do not overwrite the user's value.

@@ -15,17 +15,17 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 	/// </summary>
 	internal sealed class Configurator : System.Windows.Forms.Form
 	{
-		#region Once
+		#region Delegates
 
 		public delegate void InitStringChangedHandler(string newInitString);
 
-		#endregion Once
+		#endregion Delegates
 
-		#region Once
+		#region Events
 
 		public event InitStringChangedHandler InitStringChanged;
 
-		#endregion Once
+		#endregion Events
 
 		#region Constructors
 

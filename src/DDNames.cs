@@ -89,10 +89,10 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
             IsInstantiable = block + _SuffixIsInstantiate;
             // The text between the first two dots must parse as an int, or int.Parse throws
             // FormatException.
-            string strInstanceCount = alias.Substring(firstDelim + 1, secondDelim - firstDelim - 1);
-            int instanceCount = int.Parse(strInstanceCount);
+            string strInstanceIndex = alias.Substring(firstDelim + 1, secondDelim - firstDelim - 1);
+            int instanceIndex = int.Parse(strInstanceIndex);
             // The segment is zero-based and InstanceNumber is one-based: "0" gives "1".
-            InstanceNumber = (instanceCount + 1).ToString();
+            InstanceNumber = (instanceIndex + 1).ToString();
         }
     }
 }

@@ -232,13 +232,13 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
       /// </summary>
       private void OnFocusedNodeChanged(object sender, FocusedNodeChangedEventArgs e)
       {
-         bool setFocus = this.CanHaveFocus(e.Node);
+         bool canHaveFocus = this.CanHaveFocus(e.Node);
          bool canWrite = this.CanWrite(e.Node);
 
          bool isFocusedCell = this._TreeList.FocusedColumn == null || this._TreeList.FocusedColumn == this._TargetColumn;
-         bool isReadOnly = !(setFocus && canWrite);
-         bool allowFocus = setFocus && isFocusedCell && canWrite;
-         bool allowEdit = setFocus && isFocusedCell && canWrite;
+         bool isReadOnly = !(canHaveFocus && canWrite);
+         bool allowFocus = canHaveFocus && isFocusedCell && canWrite;
+         bool allowEdit = canHaveFocus && isFocusedCell && canWrite;
 
          this._TargetColumn.OptionsColumn.ReadOnly = isReadOnly;
          this._TargetColumn.OptionsColumn.AllowFocus = allowFocus;
@@ -258,8 +258,8 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
             return;
          }
 
-         bool setFocus = this.CanHaveFocus(this._TreeList.FocusedNode);
-         if (setFocus)
+         bool canHaveFocus = this.CanHaveFocus(this._TreeList.FocusedNode);
+         if (canHaveFocus)
          {
             return;
          }
@@ -679,8 +679,8 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
                      break;
                   }
 
-                  bool setFocus = this.CanHaveFocus(e.Node);
-                  if (!setFocus)
+                  bool canHaveFocus = this.CanHaveFocus(e.Node);
+                  if (!canHaveFocus)
                   {
                      break;
                   }
@@ -804,8 +804,8 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
             return;
          }
 
-         bool setFocus = this.CanHaveFocus(e.Node);
-         if (!setFocus)
+         bool canHaveFocus = this.CanHaveFocus(e.Node);
+         if (!canHaveFocus)
          {
             e.RepositoryItem = this._TextEditor;
             return;

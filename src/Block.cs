@@ -319,7 +319,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 		{
 			// Only the mode is compared, so a change of restrictions alone does not make the block
 			// dirty.
-			bool differsFromDevice = ((Mode)_TargetFromDTMDataset) != ((Mode)newValue);
+			bool differsFromDevice = _TargetFromDTMDataset != newValue;
 			_Target = newValue;
 
 			if (differsFromDevice)

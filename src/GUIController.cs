@@ -627,7 +627,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 
          for (int i = 0; i < columnsCount; i++)
          {
-            double relWidth = (double)this._ColumnsWidth[i] / (sumOfWidths * 1.02);
+            double relWidth = this._ColumnsWidth[i] / (sumOfWidths * 1.02);
             this._TVColumns[i].Width = Convert.ToInt32(newWidth * relWidth);
          }
 
@@ -922,10 +922,9 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
       private void _TargetPopupEdit_CloseUp(object sender, CloseUpEventArgs e)
       {
          RestrictedMode state = e.Value as RestrictedMode;
-         // Both sides are cast to Mode so the comparison goes through Mode's equality and not
-         // reference equality on RestrictedMode. A full-restriction pick is always refused,
-         // whatever the close mode.
-         if ((Mode)state == (Mode)RestrictedMode.FullRestriction)
+         // The comparison goes through Mode's equality operator, which compares the state only.
+         // A full-restriction pick is always refused, whatever the close mode.
+         if (state == RestrictedMode.FullRestriction)
          {
             e.AcceptValue = false;
          }

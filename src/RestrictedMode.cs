@@ -171,7 +171,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
         public bool IsConflict(Mode actual)
         {
             Modes catching = ExtractResultingMode();
-            bool isConflict = ((byte)actual.State != (byte)catching);
+            bool isConflict = (actual.State != (byte)catching);
             return isConflict;
         }
 

@@ -970,16 +970,15 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 		}
 		private TreeNode AddGroup(GroupBox groupBox)
 		{
-			GroupBox gb = groupBox;
 			TreeNode tn = new TreeNode();
-			tn.Text = gb.Text;
+			tn.Text = groupBox.Text;
 			this.tvNavigation.Nodes.Add(tn);
-			tn.Tag = gb;
-			gb.Visible = false;
+			tn.Tag = groupBox;
+			groupBox.Visible = false;
 			// Moving the group into panelFrame and hiding it lets the tree show one group at a
 			// time in the same area.
-			gb.Parent = this.panelFrame;
-			gb.Dock = DockStyle.Fill;
+			groupBox.Parent = this.panelFrame;
+			groupBox.Dock = DockStyle.Fill;
 			return tn;
 		}
 
@@ -1167,8 +1166,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 				// Every node is created by AddGroup with a GroupBox tag; a node added another way
 				// would leave gb null here.
 				GroupBox gb = i.Tag as GroupBox;
-				bool b = tn==i;
-				gb.Visible = b;
+				gb.Visible = tn==i;
 				// SendToBack keeps the docked group behind the other controls of panelFrame.
 				gb.SendToBack();
 			}

@@ -57,8 +57,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
             // The alias must contain a dot; IndexOf returns -1 otherwise and Substring(0, -1)
             // throws ArgumentOutOfRangeException. For "DTMOBJECTS.0.X" the result is "DTMOBJECTS".
             int firstDelim = varName.IndexOf('.', 0);
-            string retval = varName.Substring(0, firstDelim);
-            return retval;
+            return varName.Substring(0, firstDelim);
         }
 
         /// <summary>

@@ -318,16 +318,14 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
          }
          if (e.KeyCode == Keys.Up)
          {
-            TreeListNode current = this._TreeList.FocusedNode;
-            this.FocusNextVisibleNode(current, false);
+            this.FocusNextVisibleNode(this._TreeList.FocusedNode, false);
             e.Handled = true;
             this._TreeList.FocusedColumn = this._TargetColumn;
             return;
          }
          if (e.KeyCode == Keys.Down)
          {
-            TreeListNode current = this._TreeList.FocusedNode;
-            this.FocusNextVisibleNode(current, true);
+            this.FocusNextVisibleNode(this._TreeList.FocusedNode, true);
             e.Handled = true;
             this._TreeList.FocusedColumn = this._TargetColumn;
             return;

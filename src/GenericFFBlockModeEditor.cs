@@ -253,22 +253,19 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 
             // The handle's text form is the component key, so UnRegisterObserver must be given the
             // same handle.
-            bool isStarted = ComponentManager.AddComponent(handle.ToString(), observer);            
-            return isStarted;
+            return ComponentManager.AddComponent(handle.ToString(), observer);
         }
         bool IBlockModeEditorContainer.UnRegisterObserver(string prefix, int handle)
         {
             // Removing a handle that is not in the table does nothing.
             _RegisteredSubscribers.Remove(handle);
-            bool isStarted = ComponentManager.RemoveComponent(handle.ToString());
-            return isStarted;
+            return ComponentManager.RemoveComponent(handle.ToString());
         }
 
         bool IBlockModeEditorContainer.WriteTarget(string DDVariableName, byte value, int handle)
         {
             // Writes to the controller's entry point; the handle argument is not used.
-            bool isStarted = base.WriteValue(_AccessType, _Controller.InitSettings.EntryPoint, DDVariableName, value);
-            return isStarted;
+            return base.WriteValue(_AccessType, _Controller.InitSettings.EntryPoint, DDVariableName, value);
         }
 
         private readonly Hashtable _RegisteredSubscribers = new Hashtable();

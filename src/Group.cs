@@ -74,8 +74,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 					if(iVariable		== _HandleForLabel && !_UpdateReceivedForLabel)
 					{
 						_UpdateReceivedForLabel = true;
-						string stlabel = newValue as string;
-						_ContentOfColumnType = stlabel;
+						_ContentOfColumnType = newValue as string;
 					}
 					break;
 				case ObserverType.Menu:

@@ -80,9 +80,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
         /// </summary>
         public static bool[] ToSingleStates(Mode mode)
         {
-            byte state = mode.State;
-
-            return ToSingleStates(state);
+            return ToSingleStates(mode.State);
         }
 
         /// <summary>

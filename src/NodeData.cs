@@ -46,16 +46,14 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
         protected bool RegisterObserver(IBridgeCallback callBackReceiver, string name, int handle)
         {
             // This overload defaults to ObserverType.Value.
-            bool isSucceed = RegisterObserver(callBackReceiver, name, handle, ObserverType.Value);
-            return isSucceed;
+            return RegisterObserver(callBackReceiver, name, handle, ObserverType.Value);
         }
 
         protected bool RegisterObserver(IBridgeCallback callBackReceiver,
             string name, int handle, ObserverType attribute)
         {
-            bool isSucceed = _GUIController.Container.RegisterObserver(_Prefix, callBackReceiver, name, handle,
+            return _GUIController.Container.RegisterObserver(_Prefix, callBackReceiver, name, handle,
                 attribute);
-            return isSucceed;
         }
 
         /// <summary>
@@ -65,8 +63,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
         /// <returns></returns>
         protected bool UnRegisterObserver(int handle)
         {
-            bool isSucceed = _GUIController.Container.UnRegisterObserver(_Prefix, handle);
-            return isSucceed;
+            return _GUIController.Container.UnRegisterObserver(_Prefix, handle);
         }
 
         /// <summary>

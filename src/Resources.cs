@@ -90,8 +90,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 
 		public static Icon GetIcon(Icons index)
 		{
-			Icon icon = _Images.ContainsKey((int)index) ? _Images[(int)index] as Icon : null;
-			return icon;
+			return _Images.ContainsKey((int)index) ? _Images[(int)index] as Icon : null;
 		}
 		#endregion public methods
 	}

@@ -151,8 +151,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
             var newMode = new Mode((byte)newState, oldMode.IsReverseMode);
             // The restrictions and the reverse flag are carried over unchanged. Only the state
             // byte is replaced, and a new instance is returned rather than modifying oldMode.
-            var newValue = new RestrictedMode(newMode, oldMode.Restrictions, oldMode.IsReverseMode);
-            return newValue;
+            return new RestrictedMode(newMode, oldMode.Restrictions, oldMode.IsReverseMode);
         }
         #region 公開メンバ
 
@@ -170,9 +169,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
         /// </summary>
         public bool IsConflict(Mode actual)
         {
-            Modes catching = ExtractResultingMode();
-            bool isConflict = (actual.State != (byte)catching);
-            return isConflict;
+            return actual.State != (byte)ExtractResultingMode();
         }
 
         public Modes ExtractResultingMode()

@@ -105,9 +105,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 
 		private bool CheckContentisMenusOnly(Array array)
 		{
-			short ord2 = (short)array.GetValue(0,2);
-			bool isMenusOnly = ord2 == c_sdkOTMenu;
-			return isMenusOnly;
+			return (short)array.GetValue(0,2) == c_sdkOTMenu;
 		}
 
 		// This method creates the groups and blocks out of the configdata interpreted by OnUpdate

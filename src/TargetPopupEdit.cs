@@ -56,10 +56,8 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 
         void RepositoryItemTargetEditor_QueryResultValue(object sender, DevExpress.XtraEditors.Controls.QueryResultValueEventArgs e)
         {
-            // Popup control から取得。
-            RestrictedMode mode = _PopupControl.Target;
-            // 値は RestrictedMode クラス。
-            e.Value = mode;
+            // Popup control から取得。値は RestrictedMode クラス。
+            e.Value = _PopupControl.Target;
         }
 
         /// <summary>
@@ -74,8 +72,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
         {
             // The value to edit is fetched from the controller at open time rather than from the
             // cell's edit value.
-            RestrictedMode restricted = _Controller.GetFocusedTarget();
-            _PopupControl.PrepareShow(restricted);
+            _PopupControl.PrepareShow(_Controller.GetFocusedTarget());
         }
         #endregion
     }

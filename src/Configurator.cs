@@ -101,7 +101,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 			this.panelFrame.Dock = DockStyle.Fill;
 			this.panelFrame.BringToFront();
 			Initialize(settings);
-			this.Text = String.Format("Configurator for Block Mode Editor (ver. {0})","1.0.0.149");
+			this.Text = String.Format("Configurator for Block Mode Editor (ver. {0})",Constants.VersionNumber);
 		}
 
 		/// <summary>
@@ -906,7 +906,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
 			this.rbEntryPointPresent.CheckedChanged += eh;
 			// Assigned before TextChanged is hooked for the same reason: the default entry point
 			// must not overwrite the initial string.
-			this.tbEntryPoint.Text = @"DTMOBJECTS.0.__SDK__BLOCKMODEMENU";
+			this.tbEntryPoint.Text = InitSettings.PredefinedValues.EntryPoint.Default;
 			this.tbEntryPoint.TextChanged += eh;
 			this.rbBlockTypeMissing.CheckedChanged += eh;
 			this.rbBlockTypeExpanded.CheckedChanged += eh;

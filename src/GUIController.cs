@@ -67,7 +67,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
          this._IsLocked = false;
          this._TextEditor = new RepositoryItemTextEdit();
 
-         this._ColumnsCount = 6;
+         this._ColumnsCount = (int)Columns.COLUMNS_COUNT;
          this._ColumnsWidth = new int[this._ColumnsCount];
          this._TVColumns = new TreeListColumn[this._ColumnsCount];
          this.PrepareColumns();
@@ -523,7 +523,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
          group.DataChanged += this._NodeDataChangedHandler;
 
          NodeAsSingle = this._TreeList.AppendNode(group.Content, null);
-         NodeAsSingle.SetValue(this._TVColumns[0], "ABC");
+         NodeAsSingle.SetValue(this._TVColumns[(int)Columns.BlockType], "ABC");
 
          NodeAsTree = this._TreeList.AppendNode(group.Content, null);
          NodeAsTree.Tag = group;
@@ -720,14 +720,14 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
          {
             // The headline is drawn across both the type column and the tag column, so longer
             // group names fit.
-            rect.Width += this._TVColumns[1].Width;
+            rect.Width += this._TVColumns[(int)Columns.Tag].Width;
             graphics.DrawString(text, this._FontBold, br, rect, GUIController.s_HeadlineStrFormat);
          }
 
          if (!isFocused)
          {
             // The gradient underline covers both columns and is drawn only on unfocused rows.
-            int lineWidth = this._TVColumns[0].Width + this._TVColumns[1].Width;
+            int lineWidth = this._TVColumns[(int)Columns.BlockType].Width + this._TVColumns[(int)Columns.Tag].Width;
             using (System.Drawing.Drawing2D.LinearGradientBrush br = new System.Drawing.Drawing2D.LinearGradientBrush(new Point(0, 0), new PointF(lineWidth * 1.1f, 2f), Color.SkyBlue, Color.White))
             {
                float shiftY = rect.Y + rect.Height - 1;

@@ -50,8 +50,8 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
             _IsMultiSelect = isMultiselect;
             _IsReverseMode = isReverseMode;
             _Target = RestrictedMode.FullRestriction;
-            _IsPermitted = new bool[8];
-            _Items = new CheckEdit[8];
+            _IsPermitted = new bool[Mode.c_ItemsCount];
+            _Items = new CheckEdit[Mode.c_ItemsCount];
             _CheckedChangedHandler = OnCheckedChanged;
             // Layout is suspended while the eight docked checkboxes are added, so the dock order
             // is settled once at ResumeLayout.
@@ -123,7 +123,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
             ModifyAllCheckBoxes(_Target);
             this.SuspendLayout();
             int count = 0;
-            for (int index = 0; index < 8; index++)
+            for (int index = 0; index < Mode.c_ItemsCount; index++)
             {
                 _Items[index].Visible = _IsPermitted[index];
                 if (_IsPermitted[index])
@@ -134,7 +134,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
             this.ResumeLayout(false);
             // Focus goes to the first visible box in position order, so keyboard toggling starts
             // on a usable item. Hidden boxes cannot take focus.
-            for (int index = 0; index < 8; index++)
+            for (int index = 0; index < Mode.c_ItemsCount; index++)
             {
                 if (_IsPermitted[index])
                 {
@@ -154,7 +154,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
             // not Visible, so a hidden box that is checked still counts. With no box checked,
             // Enter cancels instead of committing an empty mode.
             bool isChecked = false;
-            for (int index = 0; index < 8; index++)
+            for (int index = 0; index < Mode.c_ItemsCount; index++)
             {
                 if (_Items[index].Enabled)
                 {
@@ -317,7 +317,7 @@ namespace ZenbeFen.SDKModule.FFBlockModeEditor
             // The handler is removed around each assignment. Without that, setting Checked would
             // re-enter OnCheckedChanged and apply the correction again for every box.
             bool[] singleStateFlags = Mode.ToSingleStates(target);
-            for (int index = 0; index < 8; index++)
+            for (int index = 0; index < Mode.c_ItemsCount; index++)
             {
                 CheckEdit edit = _Items[index];
                 edit.CheckedChanged -= _CheckedChangedHandler;

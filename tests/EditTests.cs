@@ -4,7 +4,7 @@ using Xunit;
 
 namespace ZenbeFen.SDKModule.FFBlockModeEditor.Tests
 {
-    /// <summary>Jobs 6-9: edit the Target, Apply and Cancel, state column, write access.</summary>
+    /// <summary>Edit the Target, Apply and Cancel, state column, write access.</summary>
     public class EditTests
     {
         private const string Target = "AI.0.MODE_BLK.TARGET";

@@ -8,7 +8,7 @@ using Xunit;
 
 namespace ZenbeFen.SDKModule.FFBlockModeEditor.Tests
 {
-    /// <summary>Jobs 11-13: Configurator, lock from the host, COM registration.</summary>
+    /// <summary>Configurator, lock from the host, COM registration.</summary>
     public class HostTests
     {
         /// <summary>Checks the radio button with the text in the option group with the caption.</summary>

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ZenbeFen.SDKModule.FFBlockModeEditor.Tests
 {
-    /// <summary>Jobs 1-4: start, init string check, tree from the device menu, block rows.</summary>
+    /// <summary>Start, init string check, tree from the device menu, block rows.</summary>
     public class StartTests
     {
         [Fact]

@@ -6,7 +6,7 @@ using Xunit;
 
 namespace ZenbeFen.SDKModule.FFBlockModeEditor.Tests
 {
-    /// <summary>Jobs 5 and 10: type rows, focus and keys, column layout.</summary>
+    /// <summary>Type rows, focus and keys, column layout.</summary>
     public class TypeGroupAndFocusTests
     {
         private static string Type(EditorWindow window, TreeListNode node)
